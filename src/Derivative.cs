@@ -225,7 +225,7 @@ namespace Lanriro.NumericalLibraries.Derivative
         /// <param name="function">
         /// <c>Function</c> is the function from which the derivative is going to be computed.
         /// </param>
-        /// <see cref="Lanriro.NumericalLibraries.Derivative.Derivative.ErrorCheck"/>
+        /// <see cref="Lanriro.NumericalLibraries.Calculator.Interior.ErrorCheck"/>
         /// <see cref="Lanriro.NumericalLibraries.Calculator.Interior.ConvertToTable"/>
         /// <see cref="Lanriro.NumericalLibraries.Calculator.Interior.ConvertToONP"/>
         public Derivative(String function) : base(function, 0, 0, 0)
