@@ -33,8 +33,7 @@ namespace Lanriro.NumericalLibraries.Derivative
             {
                 // Floor is tested first, so a value just above an integer snaps down. For example,
                 // 2.0000000003 becomes 2. Negative values behave the same way: -2.9999999999 has
-                // floor -3, which is 1E-10 below it, so it stays on the ceiling branch and becomes
-                // -3 there.
+                // floor -3, which is 1E-10 below it, so it snaps down here too and becomes -3.
                 a = Math.Floor(a);
             }
             else if (Math.Abs(a - Math.Ceiling(a)) < 1E-9)
